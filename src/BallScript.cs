@@ -115,6 +115,7 @@ public class BallScript : MonoBehaviour {
         {
             StartCoroutine(WaitToIncreaseSpeed());
         }
+        SetBallSpeed();
     }
 
     void OnCollisionEnter(Collision c)

@@ -130,9 +130,13 @@ public class GameController : MonoBehaviour {
 
         redPaddle.transform.position = redStart;
         bluePaddle.transform.position = blueStart;
+        bluePaddle.layer = LayerMask.NameToLayer("Default");
+        redPaddle.layer = LayerMask.NameToLayer("Default");
         ballScript.Reset();
+        sound.StartGamePan();
 
         StartCoroutine(WaitToStartRound(true));
+        StartCoroutine(WaitToUnlockSwap());
     }
 
     IEnumerator WaitToUnlockSwap()
@@ -431,6 +435,7 @@ public class GameController : MonoBehaviour {
     {
         gameOn = false;
         winner = winnerName;
+        sound.EndGamePan();
 
         ballScript.End();
 

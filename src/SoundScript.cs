@@ -60,7 +60,7 @@ public class SoundScript : MonoBehaviour {
 
     void Update()
     {
-        
+        SetPan();
     }
 
     void SetPan()
