@@ -128,12 +128,8 @@ namespace UnityEngine
         static void Move(float seconds)
         {
             var live = objects.Where(o => o.activeInHierarchy).ToList();
-            foreach (var o in live)
-            {
-                var body = o.GetComponent<Rigidbody>();
-                if (body != null && !body.isKinematic)
-                    o.transform.position += body.velocity * seconds;
-            }
+            foreach (var o in live.Where(Moving))
+                o.transform.position += o.GetComponent<Rigidbody>().velocity * seconds;
             var boxes = live.Where(o => o.GetComponent<BoxCollider>() != null).ToList();
             var touching = new HashSet<(GameObject, GameObject)>();
             for (int i = 0; i < boxes.Count; i++)
