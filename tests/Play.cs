@@ -16,22 +16,20 @@ public abstract class Play
     protected GameController game;
     protected BallScript ballScript;
 
-    protected GameController Load()
+    protected void Load()
     {
         Console.SetOut(output = new StringWriter());
         game = Scene.Load();
         ballScript = game.ball.GetComponent<BallScript>();
         Engine.Step(Frame);
-        return game;
     }
 
     /// <summary>Loads, presses Submit at PLAY and runs until the serve.</summary>
-    protected GameController StartMatch()
+    protected void StartMatch()
     {
         Load();
         Press("Submit");
         Run(4.5f);
-        return game;
     }
 
     protected static void Run(float seconds)
