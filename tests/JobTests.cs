@@ -3,7 +3,7 @@ using System.IO;
 using UnityEngine;
 using Xunit;
 
-/// <summary>One test a job of ../shared/JOBS.md, in its order.</summary>
+/// <summary>One test a job of the game, from the menu to Quit.</summary>
 public class JobTests : Play
 {
     [Fact]
